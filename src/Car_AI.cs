@@ -1,0 +1,444 @@
+using UnityEngine;
+using UnityStandardAssets.Vehicles.Car;
+
+/// <summary>
+/// Waypoint-following opponent: steers toward pt.vorota[current_path + 1], overrides steering from
+/// ray sensors when something blocks the way, reverses after being slow, and teleports forward
+/// after staying slow.
+/// </summary>
+public class Car_AI : MonoBehaviour
+{
+	public int laps;
+	public int vorota;
+	public int current_path;
+	public float pathDist;
+	public CarManager cm;
+	public RaceManager rm;
+	public CarController cc;
+	public float t;
+	public Transform COM;
+	public float speed;
+	public Rigidbody rigid;
+	public Vector3 pos;
+	public Quaternion quat;
+	public float MotorForce;
+	public float SteerForce;
+	public float BrakeForce;
+	public bool BrakeUI_b;
+	public bool Handbrake;
+	[SerializeField]
+	public float maxspeed;
+	public float side;
+	public float FRW_Ray_pos;
+	public float ray_height;
+	public float dist_vorota;
+	public Path pt;
+	public float steer;
+	public float motor;
+	public float brake;
+	public Rigidbody player;
+	public GameObject[] player_s;
+	public RaycastHit hit;
+	public float angle;
+	public bool reverse;
+	public LayerMask raycastLayers;
+	public Vector3 turnPoint;
+	public float FrontSensDist;
+	public float Front_Sensor_Angle;
+	public int flag;
+	public float avoidSpeed;
+	public float reverCounter;
+	public float RespawnCounter;
+	public int wideRayDistance = 20;
+	public int tightRayDistance = 20;
+	public int longRayDistance = 20;
+	public int sideRayDistance = 5;
+	public float waitToReverse = 2.0f;
+	public float reverFor = 1.5f;
+	public float WairForRespawn = 5.0f;
+
+	// Use this for initialization
+	void Start ()
+	{
+		pathDist = 10.0f;
+		// Counts down as waypoints are reached; reaching zero or below counts a lap.
+		vorota = pt.vorota.Length - 1;
+	}
+
+	void Update()
+	{
+		Debug.Log ("Motor " + motor);
+	if(vorota <= 0)
+		{
+			laps++;
+			if(laps == cm.laps)
+			{
+
+			}
+			// Refilled with the checkpoint count from rm, not the waypoint count.
+			vorota = rm.cp.Length;
+		}
+
+
+		speed = rigid.velocity.magnitude;
+		// Layer mask 2047 covers layers 0 to 10 and 1023 covers 0 to 9, so layer 10 is only sensed
+		// while this car is faster than the player.
+		if (player.velocity.magnitude < speed) {
+			raycastLayers = 2047;
+		} else {
+			raycastLayers = 1023;
+		}
+		if (rigid.velocity.magnitude < 5.0f) {
+			reverCounter += Time.deltaTime;
+			if (RespawnCounter >= WairForRespawn + waitToReverse) {
+				Respawn ();
+				RespawnCounter = -5.0f;
+			}
+		}
+		// velocity.magnitude is never negative, so this branch never runs.
+		if (speed < 0)
+			speed = -speed;
+
+		// Waypoint steering runs only when no sensor hit was counted on the previous Sensors pass;
+		// otherwise steer keeps the avoidance value.
+		if(flag == 0)GetSteer();	
+		Move();
+		Debug.Log ("MOve!");
+		Sensors();
+		Debug.Log ("Sensors!");
+		Distance();
+		Debug.Log ("Distance!");
+		// Above maxspeed throttle drops to a quarter and brakes apply; Moves then runs again after
+		// the branch, so the controller gets these values twice in that case.
+		if (speed > maxspeed)
+			{motor = 0.25f * MotorForce; 
+			 brake = 5.0f;
+			 Moves();
+			 Debug.Log ("Break");
+				}
+		else 
+			{motor = MotorForce;
+			 brake = 0f;
+			}
+		Moves ();
+		Debug.Log ("RUN!");
+		Debug.DrawLine(transform.position, turnPoint, Color.green);
+		
+	}
+
+	void GetSteer()
+	{
+		// Wraps before reading index current_path + 1, so the lookahead never runs off the end of
+		// the waypoint array.
+		if(current_path + 1 >= pt.vorota.Length)
+			current_path = 0;
+		turnPoint = pt.vorota [current_path + 1].position;
+		Vector3 relativePoint = transform.InverseTransformPoint (turnPoint.x, turnPoint.y, turnPoint.z);
+			// Normalising by distance keeps steer within plus or minus SteerForce: a point 3 to
+			// the right and 4 ahead gives 0.6 times SteerForce.
+			side = SteerForce * (relativePoint.x / relativePoint.magnitude);
+			steer = side;
+			// Within pathDist the waypoint counts as reached, and the target advances on the next
+			// call.
+			if (relativePoint.magnitude <= pathDist) {
+				current_path++;
+				vorota--;
+			}
+	}
+
+	void Move()
+	{
+		if (!reverse) 
+		{
+			motor = MotorForce;
+		}
+		else 
+		{
+			// While reversing, Respawn is called every frame so its slow-speed counter keeps
+			// running.
+			Respawn ();
+			motor = -MotorForce;
+		}
+		brake = 0;
+	}
+
+	void Sensors ()
+	{
+		// flag counts sensor rays that hit something other than Desert or Vorota; nonzero makes
+		// the next Update skip waypoint steering.
+		flag = 0;
+		float sensivity = 0; //为0时不做改动，为负时应减速或拐向右侧，为正时前方应减速或拐向左侧
+		RaycastHit hit;
+		Vector3 sensorStartPos = transform.position;
+		// Angled feeler pairs mirror each other around the car's up axis; positive angles turn
+		// toward the right.
+		Vector3 FrontRay_p = Quaternion.AngleAxis(Front_Sensor_Angle, transform.up) * transform.forward;
+		Vector3 FrontRay_n = Quaternion.AngleAxis(-Front_Sensor_Angle, transform.up) * transform.forward;
+		Vector3 FrontRay_p45 = Quaternion.AngleAxis(45, transform.up) * transform.forward;
+		Vector3 FrontRay_n45 = Quaternion.AngleAxis(-45, transform.up) * transform.forward;
+		Vector3 FrontRay_p15 = Quaternion.AngleAxis(15, transform.up) * transform.forward;
+		Vector3 FrontRay_n15 = Quaternion.AngleAxis(-15, transform.up) * transform.forward;
+		sensorStartPos += transform.forward * FRW_Ray_pos;		//调整sensor射线开始位置
+		sensorStartPos += transform.up * ray_height;
+		//---------------------------------------------------------center center---------------------------------------------------------//
+		Debug.DrawRay (sensorStartPos, transform.forward, Color.red);
+		//辅助线，可删
+		if(Physics.Raycast (sensorStartPos, transform.forward, out hit, longRayDistance, raycastLayers))
+		{
+			// Desert and Vorota tagged colliders are ignored, so ground and waypoint gates never
+			// count as obstacles.
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+				Debug.Log ("Avoiding! " + hit.collider.tag);
+				Debug.DrawLine(sensorStartPos, hit.point, Color.red);
+				flag ++;
+				// Braking for an obstacle dead ahead only while driving forward, so reversing is
+				// not stopped by it.
+				if(!reverse) brake = 5.0f;
+			}
+		}
+		else
+		{
+			brake = 0.0f;
+
+		}
+		//---------------------------------------------------------center left---------------------------------------------------------//
+
+		sensorStartPos += transform.right * FrontSensDist;
+		// Height is added a second time here, so the side ray origins sit at twice ray_height
+		// above the car.
+		sensorStartPos += transform.up * ray_height;
+		if(Physics.Raycast (sensorStartPos, transform.forward, out hit, longRayDistance, raycastLayers))  //正前方射线
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")        
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity - 1;
+			}
+		}
+		else if(Physics.Raycast (sensorStartPos, FrontRay_p, out hit, longRayDistance/2, raycastLayers))
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity - 0.5f;
+			}
+		}
+		else if(Physics.Raycast (sensorStartPos, FrontRay_p45, out hit, longRayDistance/3, raycastLayers))
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity - 0.7f;
+			}
+		}
+		else if(Physics.Raycast (sensorStartPos, FrontRay_p15, out hit, longRayDistance, raycastLayers))  //正侧方射线
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity - 0.3f;
+			}
+		}
+		// Side rays start from the car centre, not the forward offset, and are shorter with
+		// sideRayDistance.
+		if(Physics.Raycast (transform.position + transform.up*ray_height, transform.right, out hit, sideRayDistance, raycastLayers))
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(transform.position, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity - 0.5f;
+			}
+		}
+
+		//---------------------------------------------------------center right---------------------------------------------------------//
+
+		sensorStartPos = transform.position;
+		sensorStartPos += transform.forward * FRW_Ray_pos;
+		sensorStartPos -= transform.right * FrontSensDist;
+		sensorStartPos += transform.up * ray_height;
+		if(Physics.Raycast (sensorStartPos, transform.forward, out hit, longRayDistance, raycastLayers))  //正前方射线
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")            
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity + 1;
+			}
+		}
+		else if(Physics.Raycast (sensorStartPos, FrontRay_n, out hit, longRayDistance/2, raycastLayers))
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity + 0.5f;
+			}
+		}
+		else if(Physics.Raycast (sensorStartPos, FrontRay_n45, out hit, longRayDistance/3, raycastLayers))
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity + 0.7f;
+			}
+		}
+		else if(Physics.Raycast (sensorStartPos, FrontRay_n15, out hit, longRayDistance, raycastLayers))  //正侧方射线
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(sensorStartPos, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity + 0.3f;
+			}
+		}
+		if(Physics.Raycast (transform.position + transform.up*ray_height, -transform.right, out hit, sideRayDistance, raycastLayers))
+		{
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota")
+			{
+			Debug.DrawLine(transform.position, hit.point, Color.white);
+			flag ++;
+			sensivity = sensivity + 0.5f;
+			}
+		}
+
+	
+
+		//---------------------------------------------------------Some fix---------------------------------------------------------//
+
+		if (sensivity == 0 && Physics.Raycast (sensorStartPos, transform.forward, out hit, longRayDistance, raycastLayers))  
+		{   //计算sensivity值
+			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota"){
+			if(hit.normal.x < 0)
+			{
+				sensivity = -1;
+			}
+			else
+			{
+				sensivity = 1;
+			}
+			}
+		}
+
+
+		//---------------------------------------------------------Respawn---------------------------------------------------------//
+
+		if (rigid.velocity.magnitude < 2.0f && !reverse) {
+			reverCounter += Time.fixedDeltaTime;
+			if (reverCounter >= waitToReverse)
+			{
+				reverCounter = 0.0f;
+				reverse = true;
+			}
+		} else if (!reverse)
+			reverCounter = 0.0f;
+		if (reverse)
+		{
+			// Reversing flips steering so the rear swings the same way forward avoidance would aim
+			// the nose.
+			sensivity *= -1;
+			reverCounter += Time.fixedDeltaTime;
+			// Ending a reverse resets the counter so the stall wait starts again from zero.
+			if (reverCounter >= reverFor) {
+				reverCounter = 0.0f;
+				reverse = false;
+				Moves ();
+			}
+		}
+		//---------------------------------------------------------Move---------------------------------------------------------//
+
+		if (flag != 0)  //如果前端射线触发Collider，转向要根据sensivity值调整
+		{
+			AvoidSteer(sensivity);
+		}
+		Moves();
+	}
+
+	/// <summary>
+	/// Nudges steer by SteerForce times 2 times the fixed step per call instead of jumping to the
+	/// target.
+	/// </summary>
+	public void AvoidSteer(float sensivity)  //平滑转向
+	{
+		// Halving sensivity makes a full one-side hit of 1 aim for SteerForce when rising, checked
+		// against the doubled bound, and for half SteerForce when falling.
+		sensivity = sensivity / 2;
+		if (steer < SteerForce * 2 * sensivity)
+		{
+			steer = steer + SteerForce * 2 * Time.fixedDeltaTime;
+			Moves();
+		}
+		else if (steer > SteerForce * sensivity)
+		{
+			steer = steer - SteerForce * 2 * Time.fixedDeltaTime;
+			Moves();
+		}
+	}
+
+	/// <summary>
+	/// Teleports forward only after staying under 5 units a second for WairForRespawn seconds of
+	/// accumulated calls; any faster call resets the wait.
+	/// </summary>
+	public void Respawn()
+	{
+		if (rigid.velocity.magnitude < 5.0f)
+		{
+			RespawnCounter += Time.fixedDeltaTime;
+			if (RespawnCounter >= WairForRespawn)
+			{//当速度过慢时(主要检测倒退)，开始readyRespawn计时，当时间超过阈值时，重生
+				// At or past the last waypoint the car restarts at index 1 facing 2, so no index
+				// goes past the end.
+				if (current_path >= pt.vorota.Length - 1)
+				{
+					current_path = 1;
+					transform.position = pt.vorota [current_path].position;
+					transform.LookAt (pt.vorota [current_path + 1].position);
+				} //丢失序号的情况
+				else
+				{
+					transform.position = pt.vorota[current_path + 1].position;
+					// Modulo wraps the facing target when current_path + 2 reaches the end of the
+					// array.
+					transform.LookAt (pt.vorota[(current_path + 2) % pt.vorota.Length].position);
+				}
+				// Reversing velocity makes a car that was rolling backward start out moving
+				// forward.
+				rigid.velocity = -rigid.velocity;
+				reverse = false;
+				// Negative start adds 2 seconds of grace before the car can be judged stalled
+				// again.
+				reverCounter = -2.0f;
+				RespawnCounter = 0.0f;
+			}
+		}
+		else
+		{
+			RespawnCounter = 0.0f;
+		}
+	}
+	
+	public void Distance() 	//测试是否到达目标点
+	{
+		// Wraps the index before use so the distance lookup never reads past the waypoint array.
+		if (current_path >= pt.vorota.Length) {
+			current_path = 0;
+		}
+		dist_vorota = Vector3.Distance (transform.position, pt.vorota [current_path].transform.position);
+
+	}
+
+	public void Moves()		//给CC传参
+	{
+		// Motor value is passed as both accelerate and footbrake input, so a negative motor drives
+		// in reverse.
+		cc.Move (steer, motor, motor, brake);
+		Debug.Log ("Moves/n Brake " + brake);
+	}
+
+}
