@@ -25,6 +25,8 @@ public class RaceManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		// Time.timeScale outlives the scene, so a race left paused would start frozen.
+		Time.timeScale = 1;
 
 		// PlayerPrefs.GetInt returns 0 when "PlCar" was never saved, so the first car is the
 		// default.

@@ -70,7 +70,7 @@ namespace UnityEngine
 				destroys.Remove(d);
 				Remove(d.target);
 			}
-			if (loading is not (int index, AsyncOperation operation))
+			if (loading is not (int index, var operation))
 				return;
 			loading = null;
 			foreach (var root in roots.ToList())
