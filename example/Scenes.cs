@@ -11,6 +11,8 @@ public static class Scenes
 {
 	/// <summary>The radius of the racing line of the round track; checkpoints span it across.</summary>
 	public const float Track = 51;
+	/// <summary>The radius of the opponents' gates.</summary>
+	public const float Lane = 44;
 
 	static RectTransform Ui(string name, Transform parent, bool active = true)
 	{
@@ -136,5 +138,30 @@ public static class Scenes
 		race.startPos = Place("StartPos", -6, Track).transform;
 		race.carList = new[] { Prefab(Car("RedKart", true)), Prefab(Car("BlueKart", true)) };
 		race.weapons = new Weapon[0];
+		var path = new GameObject("Path").AddComponent<Path>();
+		path.vorota_ = Enumerable.Range(0, 16).Select(i => Place("Gate" + i, i * 22.5f, Lane).transform).ToArray();
+		foreach (var gate in path.vorota_)
+		{
+			gate.tag = "Vorota";
+			gate.SetParent(path.transform);
+			Add<Vorota>(gate.gameObject, v => (v.id, v.pt) = (Array.IndexOf(path.vorota_, gate), path));
+		}
+		Opponent<Car_AI>("Opponent1", -40, 14, race, path);
+		Opponent<Car_AI_1>("Opponent2", -8, 0, race, path);
+		var wall = Place("Wall", 112.5f, 63);
+		wall.transform.Rotate(Vector3.up, 90);
+		Add<BoxCollider>(wall, b => b.size = new Vector3(20, 3, 1));
+	}
+
+	/// <summary>An opponent in the scene, driven by Car_AI or Car_AI_1 from the gate it has passed.</summary>
+	static void Opponent<T>(string name, float degrees, int passedGate, RaceManager race, Path path) where T : MonoBehaviour
+	{
+		var car = Car(name, false);
+		car.transform.position = At(degrees, Lane);
+		car.transform.rotation = Quaternion.AngleAxis(degrees, Vector3.up);
+		dynamic ai = car.AddComponent<T>();
+		(ai.cm, ai.rm, ai.cc, ai.rigid, ai.pt) = (car.GetComponent<CarManager>(), race, car.GetComponent<CarController>(), car.GetComponent<Rigidbody>(), path);
+		(ai.current_path, ai.MotorForce, ai.SteerForce, ai.maxspeed) = (passedGate, 1f, 1f, 15f);
+		(ai.FRW_Ray_pos, ai.ray_height, ai.FrontSensDist, ai.Front_Sensor_Angle) = (1f, 0.4f, 0.8f, 30f);
 	}
 }

@@ -109,8 +109,6 @@ public class CarManager : MonoBehaviour
 
 	void OnTriggerEnter (Collider col) 
 	{
-		// Stats refresh on every trigger, including ones that are not the expected checkpoint.
-		raceManager.UpdateStat();
 		// Only the next checkpoint in order counts, so skipping or reversing through checkpoints
 		// earns nothing.
 		if (col.gameObject == raceManager.cp[nextCp])
@@ -143,5 +141,8 @@ public class CarManager : MonoBehaviour
 				nextCp = 0;
 			}
 		}
+		// Stats refresh on every trigger, including ones that are not the expected checkpoint,
+		// once this car's lap and checkpoint count it.
+		raceManager.UpdateStat();
 	}
 }

@@ -109,17 +109,14 @@ public class Car_AI : MonoBehaviour
 		Distance();
 		Debug.Log ("Distance!");
 		// Above maxspeed throttle drops to a quarter and brakes apply; Moves then runs again after
-		// the branch, so the controller gets these values twice in that case.
+		// the branch, so the controller gets these values twice in that case. Below it motor and
+		// brake stay as Move and Sensors set them, so the car reverses and brakes for obstacles.
 		if (speed > maxspeed)
 			{motor = 0.25f * MotorForce; 
 			 brake = 5.0f;
 			 Moves();
 			 Debug.Log ("Break");
 				}
-		else 
-			{motor = MotorForce;
-			 brake = 0f;
-			}
 		Moves ();
 		Debug.Log ("RUN!");
 		Debug.DrawLine(transform.position, turnPoint, Color.green);

@@ -52,6 +52,9 @@ public class RaceManager : MonoBehaviour {
 		foreach(Car_AI ai in FindObjectsOfType<Car_AI>()){
 			ai.enabled = false;
 		}
+		foreach(Car_AI_1 ai in FindObjectsOfType<Car_AI_1>()){
+			ai.enabled = false;
+		}
 		// Shown rounded, so 4.6 seconds left reads "Wait 5".
 		startTimer = 5f;
 		pauseMenu.gameObject.SetActive(false);
@@ -74,6 +77,10 @@ public class RaceManager : MonoBehaviour {
 			obj.gameObject.SetActive(true);
 		}
 		foreach(Car_AI ai in FindObjectsOfType<Car_AI>()){
+			ai.enabled = true;
+			ai.player = FindObjectOfType<UIUserControl>().GetComponent<Rigidbody>();
+		}
+		foreach(Car_AI_1 ai in FindObjectsOfType<Car_AI_1>()){
 			ai.enabled = true;
 			ai.player = FindObjectOfType<UIUserControl>().GetComponent<Rigidbody>();
 		}

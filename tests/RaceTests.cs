@@ -106,19 +106,19 @@ public class RaceTests
 		Started();
 		Run("steer 18.7", "press Accel");
 		var stat = GameObject.Find("Stat").transform;
-		var rows = new List<Transform>();
+		List<Transform> Rows() => Enumerable.Range(0, stat.childCount).Select(stat.GetChild).ToList();
+		var rows = Rows();
 		int refreshed = 0;
 		for (int frame = 0; frame < 1200; frame++)
 		{
 			Frame();
-			var now = Enumerable.Range(0, stat.childCount).Select(stat.GetChild).ToList();
-			if (now.SequenceEqual(rows))
+			if (Rows().SequenceEqual(rows))
 				continue;
-			(rows, refreshed) = (now, refreshed + 1);
+			(rows, refreshed) = (Rows(), refreshed + 1);
 			var cars = Object.FindObjectsOfType<CarManager>();
 			var listed = rows.Select(r => cars.Single(c => c.name == r.GetComponentInChildren<Text>().text)).ToList();
 			Assert.Equal(cars.Length, listed.Count);
-			Assert.Equal(listed.OrderBy(c => (-c.lap, -c.nextCp, c.dist)).Select(c => (c.lap, c.nextCp, c.dist)), listed.Select(c => (c.lap, c.nextCp, c.dist)));
+			Assert.True(listed.OrderBy(c => (-c.lap, -c.nextCp, c.dist)).SequenceEqual(listed), frame + ": " + string.Join(" ", listed.Select(c => (c.name, c.lap, c.nextCp, c.dist))));
 		}
 		Assert.True(refreshed > 8);
 	}
