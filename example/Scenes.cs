@@ -137,7 +137,24 @@ public static class Scenes
 		}
 		race.startPos = Place("StartPos", -6, Track).transform;
 		race.carList = new[] { Prefab(Car("RedKart", true)), Prefab(Car("BlueKart", true)) };
-		race.weapons = new Weapon[0];
+		var explosion = Prefab(new GameObject("Explosion"));
+		race.weapons = new Weapon[]
+		{
+			Weapon<Fireball>(g =>
+			{
+				Add<Rigidbody>(g, r => r.mass = 2);
+				g.AddComponent<SphereCollider>();
+			}, f => f.explode = explosion),
+			Weapon<TNT>(g => g.AddComponent<BoxCollider>(), t => t.explode = explosion),
+			Weapon<Shield>(g => Add<SphereCollider>(g, s => s.radius = 3), s => { }),
+		};
+		foreach (var degrees in new[] { -3, 120, 240 })
+		{
+			var box = Place("Bonus" + degrees, degrees, Track);
+			box.layer = 12;
+			Add<BoxCollider>(box, b => (b.isTrigger, b.size) = (true, Vector3.one * 1.5f));
+			box.AddComponent<BonusPickUp>();
+		}
 		var path = new GameObject("Path").AddComponent<Path>();
 		path.vorota_ = Enumerable.Range(0, 16).Select(i => Place("Gate" + i, i * 22.5f, Lane).transform).ToArray();
 		foreach (var gate in path.vorota_)
@@ -151,6 +168,17 @@ public static class Scenes
 		var wall = Place("Wall", 112.5f, 63);
 		wall.transform.Rotate(Vector3.up, 90);
 		Add<BoxCollider>(wall, b => b.size = new Vector3(20, 3, 1));
+	}
+
+	/// <summary>A weapon prefab with its parts and a blank icon named after it.</summary>
+	static Weapon Weapon<T>(Action<GameObject> parts, Action<T> setUp) where T : Weapon
+	{
+		var weapon = new GameObject(typeof(T).Name);
+		parts(weapon);
+		var script = Add(weapon, setUp);
+		script.icon = new Sprite { name = weapon.name };
+		Prefab(weapon);
+		return script;
 	}
 
 	/// <summary>An opponent in the scene, driven by Car_AI or Car_AI_1 from the gate it has passed.</summary>
