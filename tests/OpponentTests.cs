@@ -14,6 +14,16 @@ public class OpponentTests
 	static int Gate(string name) => Ai(name)?.current_path ?? Ai1(name).current_path;
 	static float Steer(string name) => Ai(name)?.steer ?? Ai1(name).steer;
 
+	/// <summary>A race with the wall across the way 8 ahead of an opponent, shifted to its right.</summary>
+	static Transform Blocked(string name, float right)
+	{
+		Race();
+		var (car, wall) = (GameObject.Find(name).transform, GameObject.Find("Wall").transform);
+		wall.rotation = car.rotation;
+		wall.position = car.position + car.forward * 8 + car.right * right;
+		return car;
+	}
+
 	[Fact]
 	public void OpponentsWaitOutTheCountdownThenLapTheTrackGateByGate()
 	{
@@ -55,10 +65,7 @@ public class OpponentTests
 	{
 		foreach (var name in Opponents)
 		{
-			Race();
-			var (car, wall) = (GameObject.Find(name).transform, GameObject.Find("Wall").transform);
-			wall.rotation = car.rotation;
-			wall.position = car.position + car.forward * 8 + car.right * 9.7f;
+			var car = Blocked(name, 9.7f);
 			Run("wait 5.6");
 			Assert.True(Speed(car) < 0.5f, name + " brakes");
 			Assert.True(Steer(name) < -0.3f, name + " steers left, away from the obstacle on its right");
@@ -70,10 +77,7 @@ public class OpponentTests
 	{
 		foreach (var name in Opponents)
 		{
-			Race();
-			var (car, wall) = (GameObject.Find(name).transform, GameObject.Find("Wall").transform);
-			wall.rotation = car.rotation;
-			wall.position = car.position + car.forward * 8;
+			var car = Blocked(name, 0);
 			Run("wait 5");
 			var gates = Object.FindObjectOfType<Path>().vorota;
 			var reversed = false;
