@@ -10,9 +10,9 @@ using UnityStandardAssets.Vehicles.Car;
 public static class Scenes
 {
 	/// <summary>The radius of the racing line of the round track; checkpoints span it across.</summary>
-	public const float Track = 51;
+	const float Track = 51;
 	/// <summary>The radius of the opponents' gates.</summary>
-	public const float Lane = 44;
+	const float Lane = 44;
 
 	static RectTransform Ui(string name, Transform parent, bool active = true)
 	{
@@ -38,7 +38,7 @@ public static class Scenes
 	}
 
 	/// <summary>A point of the round track at an angle in degrees, driven clockwise from above.</summary>
-	public static Vector3 At(float degrees, float radius) =>
+	static Vector3 At(float degrees, float radius) =>
 		new(-radius * MathF.Cos(degrees * MathF.PI / 180), 0, radius * MathF.Sin(degrees * MathF.PI / 180));
 
 	static GameObject Place(string name, float degrees, float radius)
