@@ -160,9 +160,10 @@ namespace UnityEngine
 			if (a is BoxCollider x && b is BoxCollider y)
 			{
 				// Separating axes: the faces of both boxes and the crossings of their edges.
-				var axes = x.HalfAxes.Concat(y.HalfAxes).ToArray();
+				var (first, second) = (x.HalfAxes, y.HalfAxes);
+				var axes = first.Concat(second).ToArray();
 				var d = b.Center - a.Center;
-				return axes.Concat(from p in x.HalfAxes from q in y.HalfAxes select Vector3.Cross(p, q))
+				return axes.Concat(from p in first from q in second select Vector3.Cross(p, q))
 					.All(l => l.sqrMagnitude < 1e-9f || Math.Abs(Vector3.Dot(d, l)) < axes.Sum(e => Math.Abs(Vector3.Dot(e, l))));
 			}
 			var (sphere, other) = a is SphereCollider s ? (s, b) : ((SphereCollider)b, a);
