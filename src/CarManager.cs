@@ -124,9 +124,9 @@ public class CarManager : MonoBehaviour
 						raceManager.SetLap(lap);
 					}
 				}
-				// Once the last lap is reached, driving and input are switched off and the car
-				// coasts to a stop.
-				if(lap == laps)
+				// Crossing checkpoint 0 again on the last lap finishes the race: driving and input
+				// are switched off and the car coasts to a stop.
+				else if(lap == laps)
 				{
 					GetComponent<CarController>().enabled = false;
 					GetComponent<CarUserControl>().enabled = false;

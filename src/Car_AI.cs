@@ -75,8 +75,7 @@ public class Car_AI : MonoBehaviour
 			{
 
 			}
-			// Refilled with the checkpoint count from rm, not the waypoint count.
-			vorota = rm.cp.Length;
+			vorota = pt.vorota.Length;
 		}
 
 
@@ -89,7 +88,7 @@ public class Car_AI : MonoBehaviour
 			raycastLayers = 1023;
 		}
 		if (rigid.velocity.magnitude < 5.0f) {
-			reverCounter += Time.deltaTime;
+			RespawnCounter += Time.deltaTime;
 			if (RespawnCounter >= WairForRespawn + waitToReverse) {
 				Respawn ();
 				RespawnCounter = -5.0f;
@@ -312,7 +311,7 @@ public class Car_AI : MonoBehaviour
 		if (sensivity == 0 && Physics.Raycast (sensorStartPos, transform.forward, out hit, longRayDistance, raycastLayers))  
 		{   //计算sensivity值
 			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota"){
-			if(hit.normal.x < 0)
+			if(Vector3.Dot(hit.normal, transform.right) < 0)
 			{
 				sensivity = -1;
 			}
@@ -327,7 +326,7 @@ public class Car_AI : MonoBehaviour
 		//---------------------------------------------------------Respawn---------------------------------------------------------//
 
 		if (rigid.velocity.magnitude < 2.0f && !reverse) {
-			reverCounter += Time.fixedDeltaTime;
+			reverCounter += Time.deltaTime;
 			if (reverCounter >= waitToReverse)
 			{
 				reverCounter = 0.0f;
@@ -340,7 +339,7 @@ public class Car_AI : MonoBehaviour
 			// Reversing flips steering so the rear swings the same way forward avoidance would aim
 			// the nose.
 			sensivity *= -1;
-			reverCounter += Time.fixedDeltaTime;
+			reverCounter += Time.deltaTime;
 			// Ending a reverse resets the counter so the stall wait starts again from zero.
 			if (reverCounter >= reverFor) {
 				reverCounter = 0.0f;
@@ -358,22 +357,21 @@ public class Car_AI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nudges steer by SteerForce times 2 times the fixed step per call instead of jumping to the
+	/// Nudges steer by SteerForce times 2 times the frame time per call instead of jumping to the
 	/// target.
 	/// </summary>
 	public void AvoidSteer(float sensivity)  //平滑转向
 	{
-		// Halving sensivity makes a full one-side hit of 1 aim for SteerForce when rising, checked
-		// against the doubled bound, and for half SteerForce when falling.
+		// Halving sensivity makes a full one-side hit of 1 aim for half SteerForce, from either side.
 		sensivity = sensivity / 2;
-		if (steer < SteerForce * 2 * sensivity)
+		if (steer < SteerForce * sensivity)
 		{
-			steer = steer + SteerForce * 2 * Time.fixedDeltaTime;
+			steer = steer + SteerForce * 2 * Time.deltaTime;
 			Moves();
 		}
 		else if (steer > SteerForce * sensivity)
 		{
-			steer = steer - SteerForce * 2 * Time.fixedDeltaTime;
+			steer = steer - SteerForce * 2 * Time.deltaTime;
 			Moves();
 		}
 	}
@@ -386,7 +384,7 @@ public class Car_AI : MonoBehaviour
 	{
 		if (rigid.velocity.magnitude < 5.0f)
 		{
-			RespawnCounter += Time.fixedDeltaTime;
+			RespawnCounter += Time.deltaTime;
 			if (RespawnCounter >= WairForRespawn)
 			{//当速度过慢时(主要检测倒退)，开始readyRespawn计时，当时间超过阈值时，重生
 				// At or past the last waypoint the car restarts at index 1 facing 2, so no index
@@ -404,9 +402,9 @@ public class Car_AI : MonoBehaviour
 					// array.
 					transform.LookAt (pt.vorota[(current_path + 2) % pt.vorota.Length].position);
 				}
-				// Reversing velocity makes a car that was rolling backward start out moving
-				// forward.
-				rigid.velocity = -rigid.velocity;
+				// The car keeps its speed along its new facing, so a car that was rolling backward
+				// starts out moving forward.
+				rigid.velocity = transform.forward * rigid.velocity.magnitude;
 				reverse = false;
 				// Negative start adds 2 seconds of grace before the car can be judged stalled
 				// again.

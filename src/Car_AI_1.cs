@@ -74,7 +74,7 @@ public class Car_AI_1 : MonoBehaviour
 			{
 
 			}
-			vorota = rm.cp.Length;
+			vorota = pt.vorota.Length;
 		}
 
 
@@ -87,7 +87,7 @@ public class Car_AI_1 : MonoBehaviour
 			raycastLayers = 1023;
 		}
 		if (rigid.velocity.magnitude < 5.0f) {
-			reverCounter += Time.deltaTime;
+			RespawnCounter += Time.deltaTime;
 			if (RespawnCounter >= WairForRespawn + waitToReverse) {
 				Respawn ();
 				RespawnCounter = -5.0f;
@@ -95,7 +95,7 @@ public class Car_AI_1 : MonoBehaviour
 		}
 		if (speed < 0)
 			speed = -speed;
-		// Above maxspeed throttle halves, but Move in FixedUpdate resets motor to full each step.
+		// Above maxspeed throttle halves; Move in FixedUpdate applies the same limit each step.
 		if (speed > maxspeed)
 			motor = 0.5f * MotorForce;
 		else
@@ -150,7 +150,7 @@ public class Car_AI_1 : MonoBehaviour
 	{
 		if (!reverse) 
 		{
-			motor = MotorForce;
+			motor = speed > maxspeed ? 0.5f * MotorForce : MotorForce;
 		}
 		else 
 		{
@@ -307,7 +307,7 @@ public class Car_AI_1 : MonoBehaviour
 		if (sensivity == 0 && Physics.Raycast (sensorStartPos, transform.forward, out hit, longRayDistance, raycastLayers))  
 		{   //计算sensivity值
 			if(hit.transform.tag != "Desert" && hit.transform.tag != "Vorota"){
-			if(hit.normal.x < 0)
+			if(Vector3.Dot(hit.normal, transform.right) < 0)
 			{
 				sensivity = -1;
 			}
@@ -353,10 +353,9 @@ public class Car_AI_1 : MonoBehaviour
 
 	public void AvoidSteer(float sensivity)  //平滑转向
 	{
-		// Halving sensivity makes a full one-side hit of 1 aim for SteerForce when rising, checked
-		// against the doubled bound, and for half SteerForce when falling.
+		// Halving sensivity makes a full one-side hit of 1 aim for half SteerForce, from either side.
 		sensivity = sensivity / 2;
-		if (steer < SteerForce * 2 * sensivity)
+		if (steer < SteerForce * sensivity)
 		{
 			steer = steer + SteerForce * 2 * Time.fixedDeltaTime;
 			Moves();
@@ -392,9 +391,9 @@ public class Car_AI_1 : MonoBehaviour
 					transform.position = pt.vorota[current_path + 1].position;
 					transform.LookAt (pt.vorota[(current_path + 2) % pt.vorota.Length].position);
 				}
-				// Reversing velocity makes a car that was rolling backward start out moving
-				// forward.
-				rigid.velocity = -rigid.velocity;
+				// The car keeps its speed along its new facing, so a car that was rolling backward
+				// starts out moving forward.
+				rigid.velocity = transform.forward * rigid.velocity.magnitude;
 				reverse = false;
 				// Negative start adds 2 seconds of grace before the car can be judged stalled
 				// again.

@@ -95,6 +95,9 @@ public class RaceTests
 		Assert.Equal((1, 1), (car.lap, car.nextCp));
 		Run("press Accel", "wait 25");
 		Assert.Equal(2, car.lap);
+		Assert.True(car.GetComponent<CarController>().enabled, "it drives its last lap");
+		Run("wait 10");
+		Assert.Equal((2, 1), (car.lap, car.nextCp));
 		Assert.False(car.GetComponent<CarController>().enabled);
 		Run("wait 15");
 		Assert.True(car.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, "it coasts to rest");
