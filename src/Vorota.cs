@@ -7,7 +7,6 @@ public class Vorota : MonoBehaviour
 {
     public int id;
     public Path pt;
-    public bool enabled = true;
     // Use this for initialization
     void Start()
     {
