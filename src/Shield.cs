@@ -10,9 +10,9 @@ public class Shield : Weapon {
 	/// </summary>
 	public override void OnShoot(CarManager car){
 		start = car.transform;
-		GameObject Laser = Instantiate(this.gameObject, start.position, Quaternion.identity) as GameObject;
-		Laser.transform.parent = car.transform;
-		Destroy(Laser, 10f);
+		GameObject instance = Instantiate(this.gameObject, start.position, Quaternion.identity) as GameObject;
+		instance.transform.parent = car.transform;
+		Destroy(instance, 10f);
 	}
 	void Update(){
 		if(timer > 0){
