@@ -112,7 +112,7 @@ public class RaceManager : MonoBehaviour {
 			.OrderBy(player => -player.nextCp)
 				.OrderBy(player => -player.lap);
 		foreach(CarManager obj in players_){
-			GameObject inst = Instantiate(statUnit, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject inst = Instantiate(statUnit, Vector3.zero, Quaternion.identity) as GameObject;
 			inst.transform.SetParent(stat.transform);
 			inst.transform.GetComponentInChildren<Text>().text = obj.gameObject.name;
 		}
