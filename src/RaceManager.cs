@@ -108,10 +108,10 @@ public class RaceManager : MonoBehaviour {
 		}
 		// OrderBy is stable and the last call is the primary key, so rows sort by lap, then
 		// nextCp, both descending, then dist ascending.
-		var players_ = players.OrderBy(player => player.dist)
+		var standings = players.OrderBy(player => player.dist)
 			.OrderBy(player => -player.nextCp)
 				.OrderBy(player => -player.lap);
-		foreach(CarManager obj in players_){
+		foreach(CarManager obj in standings){
 			GameObject inst = Instantiate(statUnit, Vector3.zero, Quaternion.identity) as GameObject;
 			inst.transform.SetParent(stat.transform);
 			inst.transform.GetComponentInChildren<Text>().text = obj.gameObject.name;
